@@ -1,0 +1,7 @@
+// Stand-in for TextMeshPro's TextAlignmentOptions.
+namespace TMPro;
+
+public enum TextAlignmentOptions
+{
+    TopLeft = 257
+}

@@ -1,0 +1,7 @@
+// Stand-in for TextMeshPro's TextOverflowModes.
+namespace TMPro;
+
+public enum TextOverflowModes
+{
+    Overflow = 0
+}

@@ -1,0 +1,9 @@
+// Stand-in for the Unity engine's FilterMode.
+namespace UnityEngine;
+
+public enum FilterMode
+{
+    Point = 0,
+    Bilinear = 1,
+    Trilinear = 2
+}
