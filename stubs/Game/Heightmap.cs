@@ -107,8 +107,9 @@ public class Heightmap : MonoBehaviour
     private bool TryGetSample(Vector3 point, out int sample)
     {
         float half = m_width * 0.5f;
-        int column = Mathf.RoundToInt(((point.x - transform.position.x) / m_scale) + half);
-        int row = Mathf.RoundToInt(((point.z - transform.position.z) / m_scale) + half);
+        // Halves round up, so a point midway between two samples takes the one east or north of it.
+        int column = Mathf.FloorToInt(((point.x - transform.position.x) / m_scale) + half + 0.5f);
+        int row = Mathf.FloorToInt(((point.z - transform.position.z) / m_scale) + half + 0.5f);
         bool inside = column >= 0 && column <= m_width && row >= 0 && row <= m_width;
         sample = inside ? (row * (m_width + 1)) + column : -1;
         return inside;
