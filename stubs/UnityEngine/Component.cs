@@ -17,7 +17,7 @@ public class Component : Object
     /// </summary>
     internal override void DestroyNow()
     {
-        SendMessage("OnDestroy");
+        RunLifecycleMethod("OnDestroy");
         gameObject.Components.Remove(this);
         base.DestroyNow();
     }

@@ -27,7 +27,7 @@ public static class EngineLoop
                 {
                     if (gameObject.activeSelf && component)
                     {
-                        component.SendMessage(phase);
+                        component.RunLifecycleMethod(phase);
                     }
                 }
             }

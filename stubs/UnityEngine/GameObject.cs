@@ -52,7 +52,7 @@ public sealed class GameObject : Object
         var component = (Component)Activator.CreateInstance(type, true);
         component.gameObject = this;
         Components.Add(component);
-        component.SendMessage("Awake");
+        component.RunLifecycleMethod("Awake");
         return component;
     }
 

@@ -34,7 +34,7 @@ public class Object
     /// Calls a lifecycle method such as Awake or Update that the object's own type declares, private
     /// or public; the object's own exceptions come through unwrapped.
     /// </summary>
-    internal void SendMessage(string methodName)
+    internal void RunLifecycleMethod(string methodName)
     {
         MethodInfo method = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes);
         method?.Invoke(this, BindingFlags.DoNotWrapExceptions, null, null, null);
