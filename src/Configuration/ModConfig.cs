@@ -17,7 +17,7 @@ public static class ModConfig
     private const string KeySection = "Keys";
     private const string LoggingSection = "Logging";
 
-    private static readonly ConfigEntry<Color>[] BiomeColors = new ConfigEntry<Color>[(int)Heightmap.BiomeIndex.Count];
+    private static readonly ConfigEntry<Color>[] BiomeColors = new ConfigEntry<Color>[BiomeHelpers.Count];
 
     /// <summary>
     /// Raised for each setting that changes, whether by code or by a reload of the file.
