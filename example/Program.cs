@@ -42,6 +42,8 @@ public static class Program
 
         Console.WriteLine("> (the game closes)");
         host.UnloadPlugin();
+        // One more frame, so that the closing show holds what is drawn once the plug-in is gone.
+        host.Wait(GameHost.FrameSeconds);
         Console.Write(host.Show());
         return 0;
     }
