@@ -216,7 +216,8 @@ public sealed class GameHost : IDisposable
     }
 
     /// <summary>
-    /// Destroys the world, the local player first, and then the plug-in if it is still loaded.
+    /// Destroys the world in reverse order of creation, so the local player and its placement ghost
+    /// go first, and then the plug-in if it is still loaded.
     /// </summary>
     public void Dispose()
     {
