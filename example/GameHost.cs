@@ -233,7 +233,10 @@ public sealed class GameHost : IDisposable
         return $"{color.r:X2}{color.g:X2}{color.b:X2}{color.a:X2}";
     }
 
-    private Transform FindPanel()
+    /// <summary>
+    /// The plug-in's panel under the Hud's root, or null when there is none.
+    /// </summary>
+    public Transform FindPanel()
     {
         Transform root = Hud.m_rootObject.transform;
         for (int index = 0; index < root.childCount; index++)

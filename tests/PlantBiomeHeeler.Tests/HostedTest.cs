@@ -45,8 +45,7 @@ public abstract class HostedTest : IDisposable
     /// </summary>
     protected GameObject Panel()
     {
-        Transform root = Host.Hud.m_rootObject.transform;
-        return Enumerable.Range(0, root.childCount).Select(index => root.GetChild(index).gameObject).FirstOrDefault(child => child.name == "PlantBiomeHeeler_BiomeHud");
+        return Host.FindPanel()?.gameObject;
     }
 
     protected List<TMP_Text> PanelLabels()
