@@ -189,14 +189,12 @@ public sealed class BiomeOverlayRenderer : MonoBehaviour
     private static Material CreateMaterial(Shader shader, int renderQueue)
     {
         // White so the material colour leaves the vertex colours unchanged.
-        Material material = new(shader)
+        return new Material(shader)
         {
             color = Color.white,
             renderQueue = renderQueue,
             hideFlags = HideFlags.HideAndDontSave
         };
-
-        return material;
     }
 
     private static void DestroyResource<T>(ref T? resource) where T : Object

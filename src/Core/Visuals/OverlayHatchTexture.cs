@@ -16,7 +16,7 @@ namespace PlantBiomeHeeler.Core.Visuals
         public static Texture2D Create()
         {
             // Mipmaps are enabled because trilinear filtering needs them.
-            Texture2D texture = new(TextureWidth, 1, TextureFormat.RGBA32, true)
+            return new Texture2D(TextureWidth, 1, TextureFormat.RGBA32, true)
             {
                 name = "PlantBiomeHeeler_HatchLines",
                 wrapMode = TextureWrapMode.Repeat,
@@ -24,7 +24,6 @@ namespace PlantBiomeHeeler.Core.Visuals
                 anisoLevel = 8,
                 hideFlags = HideFlags.HideAndDontSave,
             };
-            return texture;
         }
 
         // lineFraction is the width of one stripe as a fraction of the tile period.
