@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace PlantBiomeHeeler.Core.Visuals
@@ -40,11 +41,11 @@ namespace PlantBiomeHeeler.Core.Visuals
             float fractionX = gridX - cellX;
             float fractionZ = gridZ - cellZ;
 
-            System.Collections.Generic.List<float> heights = heightmap.m_heights;
-            int row0 = (cellZ * stride) + cellX;
-            int row1 = row0 + stride;
-            float bottom = Mathf.LerpUnclamped(heights[row0], heights[row0 + 1], fractionX);
-            float top = Mathf.LerpUnclamped(heights[row1], heights[row1 + 1], fractionX);
+            List<float> heights = heightmap.m_heights;
+            int bottomIndex = (cellZ * stride) + cellX;
+            int topIndex = bottomIndex + stride;
+            float bottom = Mathf.LerpUnclamped(heights[bottomIndex], heights[bottomIndex + 1], fractionX);
+            float top = Mathf.LerpUnclamped(heights[topIndex], heights[topIndex + 1], fractionX);
             float terrainHeight = center.y + Mathf.LerpUnclamped(bottom, top, fractionZ);
 
             return Mathf.Max(terrainHeight, waterLevel);
